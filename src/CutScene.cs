@@ -294,13 +294,12 @@ public class CutScene : MonoBehaviour
             rotateAroundObj.transform.RotateAround(new Vector3(aroundX, aroundY, aroundZ), rotateAroundObj.transform.forward, rotateAroundSpeed * Time.deltaTime);
             // The spin stops once the z angle falls inside [rotateAroundBottom, rotateAroundTop].
             // Because eulerAngles.z is reported in 0..360, the bounds must be given in that range.
-            // Note that the angle snap is applied to this object's transform, not to
-            // rotateAroundObj.
+            // At the stop, rotateAroundObj's angle is snapped to the middle of the bounds.
             if (rotateAroundObj.transform.eulerAngles.z <= rotateAroundTop)
             {
                 if (rotateAroundObj.transform.eulerAngles.z >= rotateAroundBottom)
                 {
-                    this.transform.eulerAngles = new Vector3(0, 0, (rotateAroundTop + rotateAroundBottom) / 2);
+                    rotateAroundObj.transform.eulerAngles = new Vector3(0, 0, (rotateAroundTop + rotateAroundBottom) / 2);
                     isRotateAround = false;
                 }
             }
@@ -505,18 +504,18 @@ public class CutScene : MonoBehaviour
 
             // The layout is: field 1 is the tested flag, field 2 the value it is compared with,
             // field 3 the flag that gets written, and field 4 the new value. The relative forms
-            // "++" and "--" read field 1's flag, not field 3's.
+            // "++" and "--" count from field 3's flag, as SETFLAG does.
             case "IFSETFLAG:":
                 if(SingletonMonoBehaviour<FlagManager>.Instance.flags[values[1]] == int.Parse(values[2]))
                 {
                     flagValue = 0;
                     if (values[4] == "++")
                     {
-                        flagValue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[1]] + 1;
+                        flagValue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[3]] + 1;
                     }
                     else if (values[4] == "--")
                     {
-                        flagValue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[1]] - 1;
+                        flagValue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[3]] - 1;
                     }
                     else
                     {
@@ -534,11 +533,11 @@ public class CutScene : MonoBehaviour
                     flagValue = 0;
                     if (values[4] == "++")
                     {
-                        flagValue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[1]] + 1;
+                        flagValue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[3]] + 1;
                     }
                     else if (values[4] == "--")
                     {
-                        flagValue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[1]] - 1;
+                        flagValue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[3]] - 1;
                     }
                     else
                     {
@@ -991,18 +990,16 @@ public class CutScene : MonoBehaviour
                     float actionX = actionObject.transform.localPosition.x;
                     float actionY = actionObject.transform.localPosition.y;
 
-                    // Only xx is made non-negative before the comparison. yy keeps its sign there,
-                    // and in the else branch, so a downward move would produce a negative time.
-                    // This step should be edited with care.
+                    // Both distances are made non-negative before the comparison, as the camera's
+                    // MoveTo does, so the larger one gives the time.
                     float xx = actionX - tempX;
                     if (xx < 0) xx *= -1;
 
                     float yy = actionY - tempY;
+                    if (yy < 0) yy *= -1;
 
                     if (xx > yy)
                     {
-                        if (yy < 0) yy *= -1;
-
                         if (tempTime <= -2)
                         {
                             tempTime = xx / 0.5f * MyCharacterController.moveCellRun;

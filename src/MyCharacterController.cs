@@ -275,7 +275,7 @@ public class MyCharacterController : MonoBehaviour
 			}
 			//歩く
 			if (Input.GetKeyDown (KeyCode.R)) {
-				SwitchRun (!isRun);
+				SwitchRun (isRun);
 			}
 		}
 

@@ -16,7 +16,7 @@ public static class MyUtility
 	/// Depth-first search of the whole hierarchy below go. It returns the first object named
 	/// positionName, or null when none matches.
 	/// </summary>
-	public static GameObject FindGrandChild(GameObject go, string positionName){
+	public static GameObject FindGrandChild(this GameObject go, string positionName){
 		GameObject retObj = null;
 		for (var i = 0; i < go.transform.childCount; i++) {
 			if (go.transform.GetChild (i).gameObject.name == positionName) {
