@@ -100,7 +100,9 @@ public static class Commands
 
 	static GameObject Find(string name)
 	{
-		GameObject target = EngineHost.Objects.FirstOrDefault(o => o.activeInHierarchy && o.name == name);
+		// An object is found by its name, or else a button by the text it shows (the item list's buttons).
+		GameObject target = EngineHost.Objects.FirstOrDefault(o => o.activeInHierarchy && o.name == name)
+			?? EngineHost.Objects.FirstOrDefault(o => o.activeInHierarchy && o.GetComponent<Button>() != null && o.GetComponentInChildren<Text>() != null && o.GetComponentInChildren<Text>().text == name);
 		if (target == null) {
 			throw new ArgumentException("no active object named " + name);
 		}
@@ -113,7 +115,7 @@ public static class Commands
 		foreach (GameObject obj in EngineHost.Objects.Where(o => o.activeInHierarchy)) {
 			Text text = obj.GetComponent<Text>();
 			if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) {
-				output.WriteLine("text " + obj.name + ": " + text.text.Replace("\n", "\\n"));
+				output.WriteLine("text " + (obj.transform.parent != null ? obj.transform.parent.name + "/" : "") + obj.name + ": " + text.text.Replace("\n", "\\n"));
 			}
 			MyCharacterController character = obj.GetComponent<MyCharacterController>();
 			if (character != null) {

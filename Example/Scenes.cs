@@ -16,11 +16,11 @@ public static class Scenes
 		EngineHost.RegisterScene("nakaniwa", Nakaniwa);
 		EngineHost.RegisterScene("Safe", SafeScene);
 
-		GameObject itemButton = Button("ItemButton", null, 540, 960, 800, 120, null, string.Empty);
+		GameObject itemButton = Button("ItemButton", null, 0, 0, 800, 120, null, string.Empty);
 		EngineHost.RegisterPrefab("Prefabs/ItemButton", itemButton);
 		GameObject tegata = UI("Tegata", null, 0, 0, 120, 120, typeof(Image), typeof(FadeImageManagerAttach));
 		EngineHost.RegisterPrefab("Prefabs/Tegata", tegata);
-		EngineHost.RegisterPrefab("Prefabs/Object/key", Obj("key", null, 0, 0, typeof(SpriteRenderer)));
+		EngineHost.RegisterPrefab("Prefabs/Object/key", Obj("key", null, -4, -2, typeof(SpriteRenderer)));
 	}
 
 	// ---- helpers ----
@@ -65,19 +65,14 @@ public static class Scenes
 		return go;
 	}
 
-	/// <summary>A panel with a child "Frame" holding a "Text".</summary>
-	static GameObject Panel(string name, Transform parent, float w, float h, bool active)
+	/// <summary>An inactive panel with a child "Frame" holding a "Text".</summary>
+	static GameObject Panel(string name, Transform parent, float w, float h)
 	{
 		GameObject go = UI(name, parent, 0, 0, w, h, typeof(Image));
 		GameObject frame = UI("Frame", go.transform, 0, 200, w - 100, 400, typeof(Image));
 		Label("Text", frame.transform, 0, 0, w - 100, 400, string.Empty);
-		go.SetActive(active);
+		go.SetActive(false);
 		return go;
-	}
-
-	static Transform Child(GameObject go, string name)
-	{
-		return go.FindGrandChild(name).transform;
 	}
 
 	/// <summary>A checkable event: a solid 0.5 cell with an OnEvent running script.</summary>
@@ -171,10 +166,19 @@ public static class Scenes
 
 	// ---- scenes ----
 
+	/// <summary>A CutScene whose opening script fades the screen in (the cover LoadLevel leaves), with its windows.</summary>
+	static void FadeInScript(string scene)
+	{
+		CutScene cutScene = CutSceneObject(new string[] { scene + "/Opening" }, new string[] { string.Empty }, new int[] { 0 });
+		cutScene.eventObjects = new GameObject("EventObjects", typeof(EventObjects));
+		Windows(cutScene, UI("UI", null, 540, 960, 1080, 1920));
+	}
+
 	static void TitleMenuScene()
 	{
 		Managers();
-		GameObject canvas = UI("Canvas", null, 540, 960, 1080, 1920, typeof(Canvas), typeof(RayCastManager_Title));
+		FadeInScript("TitleMenu");
+		GameObject canvas = UI("Canvas", null, 540, 960, 1080, 1920, typeof(Canvas), typeof(RayCastManager_Title), typeof(TitleMenu));
 		canvas.GetComponent<RayCastManager_Title>().canvas = canvas.GetComponent<Canvas>();
 		UI("Background", canvas.transform, 0, 0, 1080, 1920, typeof(Image));
 		Label("Title", canvas.transform, 0, 300, 900, 200, "点击画面");
@@ -183,6 +187,7 @@ public static class Scenes
 	static void NamingScene()
 	{
 		Managers();
+		FadeInScript("Naming");
 		GameObject canvas = UI("Canvas", null, 540, 960, 1080, 1920, typeof(Canvas));
 		NamingScreen naming = new GameObject("NamingScreen", typeof(NamingScreen)).GetComponent<NamingScreen>();
 		naming.sceneName = "zousyositu";
@@ -286,6 +291,7 @@ public static class Scenes
 		// The item close-up: a drag turns it (pointer down -> ItemView.SetTouch), a touch closes it.
 		GameObject itemCanvas = UI("ItemCanvas", eo, 540, 960, 1080, 1920, typeof(Canvas));
 		GameObject detail = UI("ItemDetail", itemCanvas.transform, 0, 100, 500, 500, typeof(Image), typeof(Button), typeof(ItemView), typeof(ItemTouch), typeof(PointerDownTrigger));
+		Label("Text", detail.transform, 0, 0, 400, 100, "一张旧照片");
 		detail.GetComponent<ItemView>().cutScene = cs;
 		ItemTouch touch = detail.GetComponent<ItemTouch>();
 		touch.cutScene = cs.gameObject;
@@ -432,15 +438,15 @@ public static class Scenes
 		save.SetActive(false);
 		menu.savePanel = save;
 
-		GameObject confirm = Panel("SaveConfirmPanel", mp, 900, 900, false);
+		GameObject confirm = Panel("SaveConfirmPanel", mp, 900, 900);
 		menu.saveDataNumber = Label("DataNumber", confirm.transform, 0, 350, 600, 100, string.Empty);
 		Button("YesButton", confirm.transform, -200, -250, 300, 150, menu.SaveConfirmYes, string.Empty);
 		Button("NoButton", confirm.transform, 200, -250, 300, 150, menu.SaveConfirmNo, string.Empty);
 		menu.saveConfirmPanel = confirm;
-		GameObject success = Panel("SaveSuccessPanel", mp, 900, 900, false);
+		GameObject success = Panel("SaveSuccessPanel", mp, 900, 900);
 		Button("OK", success.transform, 0, -250, 300, 150, menu.SaveSuccessOK, "OK");
 		menu.saveSuccessPanel = success;
-		GameObject exit = Panel("ExitPanel", mp, 900, 900, false);
+		GameObject exit = Panel("ExitPanel", mp, 900, 900);
 		Button("YesButton", exit.transform, -200, -250, 300, 150, menu.TitleYes, string.Empty);
 		Button("NoButton", exit.transform, 200, -250, 300, 150, menu.TitleNo, string.Empty);
 		menu.exitPanel = exit;
@@ -457,6 +463,7 @@ public static class Scenes
 		gameOver.SetActive(false);
 		menu.gameOverPanel = gameOver;
 		GameObject hide = UI("HidePanel", uit, 0, 0, 1080, 1920, typeof(Image), typeof(FadeImageManagerAttach));
+		hide.GetComponent<Image>().color = Color.black;
 		Button("HideExit", hide.transform, 0, -600, 400, 150, player.HideExit, string.Empty);
 		hide.SetActive(false);
 		menu.hidePanel = hide;

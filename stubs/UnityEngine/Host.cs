@@ -450,14 +450,14 @@ namespace UnityEngine
 			foreach (Collider2D[] p in old)
 				if (!now.Any(q => ReferenceEquals(q[0], p[0]) && ReferenceEquals(q[1], p[1])))
 				{
-					p[0].gameObject.Send("OnTriggerExit2D", true, p[1]);
-					p[1].gameObject.Send("OnTriggerExit2D", true, p[0]);
+					p[0].gameObject.Send("OnTriggerExit2D", true, p[1], false);
+					p[1].gameObject.Send("OnTriggerExit2D", true, p[0], false);
 				}
 			foreach (Collider2D[] p in now)
 				if (!old.Any(q => ReferenceEquals(q[0], p[0]) && ReferenceEquals(q[1], p[1])))
 				{
-					p[0].gameObject.Send("OnTriggerEnter2D", true, p[1]);
-					p[1].gameObject.Send("OnTriggerEnter2D", true, p[0]);
+					p[0].gameObject.Send("OnTriggerEnter2D", true, p[1], false);
+					p[1].gameObject.Send("OnTriggerEnter2D", true, p[0], false);
 				}
 		}
 

@@ -154,20 +154,25 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public void SendMessage(string methodName) { Send(methodName, false, null); }
-		public void SendMessage(string methodName, object value) { Send(methodName, true, value); }
+		/// <summary>Calls the named method (public or not) on every MonoBehaviour of this object; logs when none has it.</summary>
+		public void SendMessage(string methodName) { Send(methodName, false, null, true); }
+		public void SendMessage(string methodName, object value) { Send(methodName, true, value, true); }
 
-		internal void Send(string methodName, bool hasArg, object arg)
+		internal void Send(string methodName, bool hasArg, object arg, bool requireReceiver)
 		{
 			if (destroyed) return;
+			bool received = false;
 			foreach (Component c in comps.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb == null || mb.destroyed) continue;
 				MethodInfo m = hasArg ? EngineHost.Method(mb.GetType(), methodName, 1) : null;
-				if (m != null && (arg == null || m.GetParameters()[0].ParameterType.IsInstanceOfType(arg))) EngineHost.Call(mb, m, new object[] { arg });
-				else if ((m = EngineHost.Method(mb.GetType(), methodName, 0)) != null) EngineHost.Call(mb, m, null);
+				if (m == null || (arg != null && !m.GetParameters()[0].ParameterType.IsInstanceOfType(arg))) m = EngineHost.Method(mb.GetType(), methodName, 0);
+				if (m == null) continue;
+				received = true;
+				EngineHost.Call(mb, m, m.GetParameters().Length == 1 ? new object[] { arg } : null);
 			}
+			if (!received && requireReceiver) Debug.Log("SendMessage " + methodName + " has no receiver!");
 		}
 
 		public static GameObject Find(string name)
