@@ -77,7 +77,7 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager>
 	/// </summary>
 	public void Fade (float time, float alpha, string color)
 	{
-		fadeColor = HexToColor (color);
+		fadeColor = SingletonMonoBehaviour<NowLoading>.Instance.HexToColor (color);
 		fromAlpha = fadeAlpha;
 		toAlpha = alpha;
 		fadeTime = time;
@@ -128,19 +128,5 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager>
 		if (isFadeIn) {
 			Fade (fadeInTime, 0f, color);
 		}
-	}
-
-	/// <summary>
-	/// Takes "RRGGBB" or "RRGGBBAA" without '#', as NowLoading does.
-	/// </summary>
-	Color HexToColor (string hex)
-	{
-		float r = byte.Parse (hex.Substring (0, 2), System.Globalization.NumberStyles.HexNumber) / 255f;
-		float g = byte.Parse (hex.Substring (2, 2), System.Globalization.NumberStyles.HexNumber) / 255f;
-		float b = byte.Parse (hex.Substring (4, 2), System.Globalization.NumberStyles.HexNumber) / 255f;
-		float a = 1f;
-		if (hex.Length > 6)
-			a = byte.Parse (hex.Substring (6, 2), System.Globalization.NumberStyles.HexNumber) / 255f;
-		return new Color (r, g, b, a);
 	}
 }

@@ -80,7 +80,7 @@ public class NowLoading : SingletonMonoBehaviour<NowLoading>
 	/// <summary>
 	/// Takes "RRGGBB" or "RRGGBBAA" without '#'. Alpha defaults to 1. Shorter input throws.
 	/// </summary>
-	Color HexToColor(string hex) {
+	public Color HexToColor(string hex) {
 		float r = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber)/255f;
 		float g = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber)/255f;
 		float b = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber)/255f;
