@@ -117,6 +117,13 @@ public static class Commands
 			if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) {
 				output.WriteLine("text " + (obj.transform.parent != null ? obj.transform.parent.name + "/" : "") + obj.name + ": " + text.text.Replace("\n", "\\n"));
 			}
+			Image image = obj.GetComponent<Image>();
+			if (image != null && obj.GetComponent<FadeImageManagerAttach>() != null) {
+				output.WriteLine("image " + obj.name + ": alpha " + image.color.a.ToString("0.##", CultureInfo.InvariantCulture));
+			}
+			if (obj.GetComponent<AndroidButton_UI>() != null && image.color.r < 1f) {
+				output.WriteLine("held: " + obj.name);
+			}
 			MyCharacterController character = obj.GetComponent<MyCharacterController>();
 			if (character != null) {
 				Vector3 place = obj.transform.localPosition;
