@@ -16,7 +16,11 @@ public static class Program
 		string line;
 		while ((line = Console.ReadLine()) != null) {
 			Console.WriteLine("> " + line);
-			Commands.Execute(line, Console.Out);
+			try {
+				Commands.Execute(line, Console.Out);
+			} catch (Exception e) {
+				Console.WriteLine("error: " + e.Message);
+			}
 		}
 	}
 }

@@ -11,7 +11,7 @@ public class EventDocument : MonoBehaviour, IPointerClickHandler {
 	/// A backslash in text breaks the line; x and y are the Text's local position.
 	/// </summary>
 	public void DocumentStart (string text, float x, float y, float width, float height, float fontSize, float lineSpacing, bool isCenter) {
-		Text documentText = MyUtility.FindGrandChild (gameObject, "Text").GetComponent<Text> ();
+		Text documentText = gameObject.FindGrandChild ("Text").GetComponent<Text> ();
 		documentText.text = MyUtility.SetNewLine (text);
 		documentText.rectTransform.localPosition = new Vector3 (x, y, 0f);
 		documentText.rectTransform.sizeDelta = new Vector2 (width, height);

@@ -19,7 +19,7 @@ public class EventText : MonoBehaviour, IPointerClickHandler {
 	private char[] comma = new char[] { ',' };
 
 	void Awake () {
-		text = MyUtility.FindGrandChild (MyUtility.FindGrandChild (gameObject, "TextArea"), "Text").GetComponent<Text> ();
+		text = gameObject.FindGrandChild ("TextArea").FindGrandChild ("Text").GetComponent<Text> ();
 	}
 
 	/// <summary>

@@ -9,7 +9,6 @@ namespace UnityEngine
 		internal string state;
 		public float speed { get; set; } = 1f;
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
 		public void Play(string stateName) { state = stateName; }
 	}
 
@@ -21,7 +20,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled { get; set; } = true;
 		public Material[] sharedMaterials { get; set; } = new Material[0];
 	}
 
@@ -41,7 +39,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		internal Material() { }
-		public Material(Material source) { color = source.color; name = source.name; }
 		public Color color { get; set; } = Color.white;
 		public void SetColor(string name, Color value) { if (name == "_Color") color = value; }
 	}
@@ -134,8 +131,6 @@ namespace UnityEngine
 	{
 		public static int depth { get; set; }
 		public static Color color { get; set; } = Color.white;
-
-		public static void Label(Rect position, string text) { EngineHost.Draw(position, text, color); }
 
 		public static void Label(Rect position, string text, GUIStyle style)
 		{

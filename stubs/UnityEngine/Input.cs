@@ -15,7 +15,6 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -40,14 +39,13 @@ namespace UnityEngine
 		static HashSet<KeyCode> nextDown = new HashSet<KeyCode>(), nextUp = new HashSet<KeyCode>();
 		static HashSet<KeyCode> keys = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 		static Vector3 rawMouse, mouse;
-		static bool mouseHeld, mouseLate, mouseNextDown, mouseNextUp, mouseNow, mouseDown, mouseUp;
+		static bool mouseHeld, mouseLate, mouseNextDown, mouseNextUp, mouseDown, mouseUp;
 		static List<Finger> fingers = new List<Finger>();
 		static Touch[] touches = new Touch[0];
 
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetMouseButton(int button) { return button == 0 && mouseNow; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 		public static Vector3 mousePosition { get { return mouse; } }
@@ -94,7 +92,6 @@ namespace UnityEngine
 			late.Clear();
 
 			mouse = rawMouse;
-			mouseNow = mouseHeld || mouseLate;
 			mouseDown = mouseNextDown;
 			mouseUp = mouseNextUp;
 			mouseNextDown = false;
@@ -106,7 +103,7 @@ namespace UnityEngine
 			{
 				TouchPhase phase = f.fresh ? TouchPhase.Began : f.ended ? TouchPhase.Ended : f.pos != f.last ? TouchPhase.Moved : TouchPhase.Stationary;
 				if (phase == TouchPhase.Ended) fingers.Remove(f);
-				list.Add(new Touch { fingerId = f.id, position = f.pos, deltaPosition = f.pos - f.last, phase = phase });
+				list.Add(new Touch { fingerId = f.id, position = f.pos, phase = phase });
 				f.fresh = false;
 				f.last = f.pos;
 			}
@@ -116,7 +113,6 @@ namespace UnityEngine
 				mouse = touches[0].position;
 				mouseDown = touches[0].phase == TouchPhase.Began;
 				mouseUp = touches[0].phase == TouchPhase.Ended;
-				mouseNow = !mouseUp;
 			}
 		}
 
@@ -124,7 +120,7 @@ namespace UnityEngine
 		{
 			held.Clear(); late.Clear(); nextDown.Clear(); nextUp.Clear(); keys.Clear(); down.Clear(); up.Clear();
 			rawMouse = mouse = Vector3.zero;
-			mouseHeld = mouseLate = mouseNextDown = mouseNextUp = mouseNow = mouseDown = mouseUp = false;
+			mouseHeld = mouseLate = mouseNextDown = mouseNextUp = mouseDown = mouseUp = false;
 			fingers.Clear();
 			touches = new Touch[0];
 		}

@@ -36,11 +36,8 @@ namespace UnityEngine
 			if (go != null) go.keep = true;
 		}
 
-		public static Object Instantiate(Object original) { return EngineHost.Clone(original, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return EngineHost.Clone(original, true, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)EngineHost.Clone(original, false, Vector3.zero, Quaternion.identity); }
-
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
 		/// <summary>The first live one on an active object, in creation order.</summary>
 		public static Object FindObjectOfType(System.Type type)
@@ -64,8 +61,6 @@ namespace UnityEngine
 
 		public Transform transform { get; internal set; }
 		public GameObject gameObject { get { return this; } }
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name)
 		{
@@ -190,9 +185,6 @@ namespace UnityEngine
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(System.Type type) { return gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
@@ -216,9 +208,6 @@ namespace UnityEngine
 			EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = Time.time + time });
 		}
 
-		public void CancelInvoke() { EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
-		public void CancelInvoke(string methodName) { EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
-
 		/// <summary>Runs to the first yield at once; stops when the object is deactivated or destroyed.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -226,12 +215,6 @@ namespace UnityEngine
 			EngineHost.coroutines.Add(c);
 			EngineHost.Step(c);
 			return c;
-		}
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in EngineHost.coroutines.ToArray())
-				if (ReferenceEquals(c.owner, this)) EngineHost.Stop(c);
 		}
 
 		public static void print(object message) { Debug.Log(message); }
@@ -270,13 +253,13 @@ namespace UnityEngine
 	}
 
 	[System.AttributeUsage(System.AttributeTargets.Field)]
-	public class HeaderAttribute : System.Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+	public class HeaderAttribute : System.Attribute { public HeaderAttribute(string header) { } }
 
 	[System.AttributeUsage(System.AttributeTargets.Field)]
 	public sealed class SerializeField : System.Attribute { }
 
 	[System.AttributeUsage(System.AttributeTargets.Method, AllowMultiple = true)]
-	public sealed class ContextMenu : System.Attribute { public readonly string menuItem; public ContextMenu(string itemName) { menuItem = itemName; } }
+	public sealed class ContextMenu : System.Attribute { public ContextMenu(string itemName) { } }
 
 	[System.AttributeUsage(System.AttributeTargets.Class)]
 	public sealed class DisallowMultipleComponent : System.Attribute { }

@@ -91,7 +91,6 @@ namespace UnityEngine
 		static readonly string[] textTypes = { ".txt", ".csv", ".json", ".xml", ".bytes", ".html", ".htm", ".yaml" };
 		internal static Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
 		public static Object Load(string path, Type systemTypeInstance)

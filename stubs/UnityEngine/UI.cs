@@ -16,8 +16,6 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke() { foreach (UnityAction call in calls.ToArray()) call(); }
 	}
 }
@@ -38,7 +36,6 @@ namespace UnityEngine.EventSystems
 	{
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public Vector2 position { get; set; }
-		public Vector2 delta { get; set; }
 	}
 
 	public struct RaycastResult
@@ -94,16 +91,12 @@ namespace UnityEngine.UI
 	public class Text : Graphic
 	{
 		public virtual string text { get; set; } = string.Empty;
-		public Font font { get; set; }
 		public int fontSize { get; set; } = 14;
 		public float lineSpacing { get; set; } = 1f;
 		public TextAnchor alignment { get; set; }
 	}
 
-	public class Image : Graphic
-	{
-		public Sprite sprite { get; set; }
-	}
+	public class Image : Graphic { }
 
 	public class Selectable : UIBehaviour
 	{
