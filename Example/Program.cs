@@ -76,7 +76,10 @@ public static class Commands
 			EngineHost.Frame();
 			break;
 		case "type":
-			Find(words[1]).GetComponentInChildren<Text>().text = string.Join(" ", words.Skip(2));
+			// The text is the rest of the line as typed, spaces included.
+			string typed = line.TrimStart();
+			int start = typed.IndexOf(' ', "type ".Length) + 1;
+			Find(words[1]).GetComponentInChildren<Text>().text = start > 0 ? typed.Substring(start) : string.Empty;
 			break;
 		case "platform":
 			Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), words[1], true);

@@ -87,9 +87,7 @@ public class PuzzleTests : GameTest
 	[InlineData ("　")]
 	public void ABlankNameGivesTheDefault (string name)
 	{
-		Run ("scene Naming", "wait 1");
-		Find ("NameField").GetComponent<Text> ().text = name;
-		Run ("click Next");
+		Run ("scene Naming", "wait 1", "type NameField " + name, "click Next");
 		Assert.Equal ("孝志", Manager<FlagManager> ().saveData.playerName);
 	}
 
