@@ -110,6 +110,18 @@ public static class Scenes
 		return box;
 	}
 
+	/// <summary>Four 0.4 triggers half a cell to the left, right, top and bottom of parent, each with a T.</summary>
+	static T[] Sides<T>(Transform parent, string suffix) where T : Component
+	{
+		string[] sides = { "Left", "Right", "Top", "Bottom" };
+		T[] found = new T[4];
+		for (int i = 0; i < 4; i++) {
+			BoxCollider2D side = Box(sides[i] + suffix, parent, i == 0 ? -0.5f : i == 1 ? 0.5f : 0, i == 2 ? 0.5f : i == 3 ? -0.5f : 0, 0.4f, 0.4f, true);
+			found[i] = side.gameObject.AddComponent<T>();
+		}
+		return found;
+	}
+
 	static Sprite[] Sprites()
 	{
 		Sprite[] sprites = new Sprite[8];
@@ -243,12 +255,7 @@ public static class Scenes
 		OnEvent statue = Event(eo, cs, "Statue", 3, 2, "zousyositu/Statue");
 		statue.isStatue = true;
 		Only(statue, false, false, true, false);
-		string[] sides = { "LeftCollision", "RightCollision", "TopCollision", "BottomCollision" };
-		ChildCollider[] around = new ChildCollider[4];
-		for (int i = 0; i < 4; i++) {
-			BoxCollider2D side = Box(sides[i], statue.transform, i == 0 ? -0.5f : i == 1 ? 0.5f : 0, i == 2 ? 0.5f : i == 3 ? -0.5f : 0, 0.4f, 0.4f, true);
-			around[i] = side.gameObject.AddComponent<ChildCollider>();
-		}
+		ChildCollider[] around = Sides<ChildCollider>(statue.transform, "Collision");
 		statue.leftCollision = around[0];
 		statue.rightCollision = around[1];
 		statue.topCollision = around[2];
@@ -335,12 +342,7 @@ public static class Scenes
 		player.isControl = false;
 		player.sprits = Sprites();
 		player.dirState = (MyCharacterController.DirState)Enum.Parse(typeof(MyCharacterController.DirState), dir);
-		string[] sides = { "LeftCollider", "RightCollider", "TopCollider", "BottomCollider" };
-		WallCollider[] walls = new WallCollider[4];
-		for (int i = 0; i < 4; i++) {
-			BoxCollider2D side = Box(sides[i], playerObject.transform, i == 0 ? -0.5f : i == 1 ? 0.5f : 0, i == 2 ? 0.5f : i == 3 ? -0.5f : 0, 0.4f, 0.4f, true);
-			walls[i] = side.gameObject.AddComponent<WallCollider>();
-		}
+		WallCollider[] walls = Sides<WallCollider>(playerObject.transform, "Collider");
 		player.leftCollider = walls[0];
 		player.rightCollider = walls[1];
 		player.topCollider = walls[2];
