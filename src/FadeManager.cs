@@ -119,7 +119,10 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager>
 
 		SingletonMonoBehaviour<NowLoading>.Instance.isNowLoading = true;
 		SingletonMonoBehaviour<MySceneManager>.Instance.MoveTo (scene);
-		while (SceneManager.GetActiveScene ().name != scene) {
+		// MoveTo holds the scene's load in asyncs; a scene may load itself again, so the name alone
+		// does not tell that the load is over.
+		AsyncOperation loading = SingletonMonoBehaviour<MySceneManager>.Instance.asyncs [scene];
+		while (!loading.isDone) {
 			yield return null;
 		}
 		yield return null;
