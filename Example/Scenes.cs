@@ -83,14 +83,6 @@ public static class Scenes
 		OnEvent onEvent = go.GetComponent<OnEvent>();
 		onEvent.cutScene = cutScene;
 		onEvent.cutSceneName = script;
-		onEvent.confirmFlags = new string[0];
-		onEvent.confirmValues = new int[0];
-		onEvent.notConfirmFlags = new string[0];
-		onEvent.notConfirmValues = new int[0];
-		onEvent.confirmOrFlags = new string[0];
-		onEvent.confirmOrValues = new int[0];
-		onEvent.notConfirmOrFlags = new string[0];
-		onEvent.notConfirmOrValues = new int[0];
 		return onEvent;
 	}
 
@@ -376,7 +368,6 @@ public static class Scenes
 		GameObject menuObject = UI("Menu", uit, 0, 0, 0, 0, typeof(Menu), typeof(SaveManager));
 		Menu menu = menuObject.GetComponent<Menu>();
 		menu.saveManager = menuObject.GetComponent<SaveManager>();
-		menu.equipItem = string.Empty;
 		player.menu = menu;
 
 		// The control panel.

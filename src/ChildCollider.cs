@@ -7,7 +7,9 @@ using UnityEngine;
 /// </summary>
 public class ChildCollider : MonoBehaviour
 {
-	public bool isCollision;
+	public bool isCollision {
+		get { return walls.Count > 0; }
+	}
 	private List<Collider2D> walls = new List<Collider2D> ();
 
 	void OnTriggerEnter2D (Collider2D other)
@@ -15,12 +17,10 @@ public class ChildCollider : MonoBehaviour
 		if (!other.isTrigger && other.gameObject != transform.parent.gameObject) {
 			walls.Add (other);
 		}
-		isCollision = walls.Count > 0;
 	}
 
 	void OnTriggerExit2D (Collider2D other)
 	{
 		walls.Remove (other);
-		isCollision = walls.Count > 0;
 	}
 }

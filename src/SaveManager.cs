@@ -36,13 +36,7 @@ public class SaveManager : MonoBehaviour
 	/// </summary>
 	public SaveData LoadSaveData (string saveNumber)
 	{
-		string path = SavePath (saveNumber);
-		if (!File.Exists (path)) {
-			return null;
-		}
-		using (FileStream stream = File.OpenRead (path)) {
-			return (SaveData)new BinaryFormatter ().Deserialize (stream);
-		}
+		return Read<SaveData> (SavePath (saveNumber));
 	}
 
 	/// <summary>
@@ -50,12 +44,19 @@ public class SaveManager : MonoBehaviour
 	/// </summary>
 	public SettingsData LoadSettingsData ()
 	{
-		string path = Application.persistentDataPath + "/settings.dat";
+		return Read<SettingsData> (Application.persistentDataPath + "/settings.dat") ?? new SettingsData ();
+	}
+
+	/// <summary>
+	/// The file read back, or null when there is none.
+	/// </summary>
+	T Read<T> (string path) where T : class
+	{
 		if (!File.Exists (path)) {
-			return new SettingsData ();
+			return null;
 		}
 		using (FileStream stream = File.OpenRead (path)) {
-			return (SettingsData)new BinaryFormatter ().Deserialize (stream);
+			return (T)new BinaryFormatter ().Deserialize (stream);
 		}
 	}
 

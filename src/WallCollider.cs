@@ -8,7 +8,9 @@ using UnityEngine;
 /// </summary>
 public class WallCollider : MonoBehaviour
 {
-	public bool isCollision;
+	public bool isCollision {
+		get { return walls.Count > 0; }
+	}
 	public List<OnEvent> onEvents = new List<OnEvent> ();
 	private List<Collider2D> walls = new List<Collider2D> ();
 
@@ -21,7 +23,6 @@ public class WallCollider : MonoBehaviour
 		if (!other.isTrigger && other.gameObject != transform.parent.gameObject) {
 			walls.Add (other);
 		}
-		isCollision = walls.Count > 0;
 	}
 
 	void OnTriggerExit2D (Collider2D other)
@@ -31,6 +32,5 @@ public class WallCollider : MonoBehaviour
 			onEvents.Remove (onEvent);
 		}
 		walls.Remove (other);
-		isCollision = walls.Count > 0;
 	}
 }
