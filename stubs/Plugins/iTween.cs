@@ -215,28 +215,9 @@ public class iTween : MonoBehaviour
 
 	float Ease (float t)
 	{
-		double pi = Math.PI;
-		switch (easeType) {
-		case "easeinquad":
-			return t * t;
-		case "easeoutquad":
-			return 1f - (1f - t) * (1f - t);
-		case "easeinoutquad":
+		if (easeType == "easeinoutquad") {
 			return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-		case "easeinsine":
-			return 1f - (float)Math.Cos (t * pi / 2);
-		case "easeoutsine":
-			return (float)Math.Sin (t * pi / 2);
-		case "easeinoutsine":
-			return (1f - (float)Math.Cos (t * pi)) / 2f;
-		case "easeincubic":
-			return t * t * t;
-		case "easeoutcubic":
-			return 1f - (1f - t) * (1f - t) * (1f - t);
-		case "easeinoutcubic":
-			return t < 0.5f ? 4f * t * t * t : 1f - 4f * (1f - t) * (1f - t) * (1f - t);
-		default:
-			return t;
 		}
+		return t;
 	}
 }

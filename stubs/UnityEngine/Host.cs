@@ -483,7 +483,6 @@ namespace UnityEngine
 				else if (endOfFrame) ready = false;
 				else if (c.wait is WaitForSeconds) ready = frame > c.waitFrame && Time.time >= c.resumeAt - 1e-4f;
 				else if (c.wait is Coroutine) ready = ((Coroutine)c.wait).done;
-				else if (c.wait is AsyncOperation) ready = ((AsyncOperation)c.wait).isDone;
 				else ready = frame > c.waitFrame;
 				if (ready) Step(c);
 			}

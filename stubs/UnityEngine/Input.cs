@@ -35,11 +35,11 @@ namespace UnityEngine
 	{
 		class Finger { public int id; public Vector2 pos, last; public bool fresh = true, ended; }
 
-		static HashSet<KeyCode> held = new HashSet<KeyCode>(), late = new HashSet<KeyCode>();
+		static HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static HashSet<KeyCode> nextDown = new HashSet<KeyCode>(), nextUp = new HashSet<KeyCode>();
 		static HashSet<KeyCode> keys = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 		static Vector3 rawMouse, mouse;
-		static bool mouseHeld, mouseLate, mouseNextDown, mouseNextUp, mouseDown, mouseUp;
+		static bool mouseHeld, mouseNextDown, mouseNextUp, mouseDown, mouseUp;
 		static List<Finger> fingers = new List<Finger>();
 		static Touch[] touches = new Touch[0];
 
@@ -57,14 +57,14 @@ namespace UnityEngine
 		public static void SetKey(KeyCode key, bool isHeld)
 		{
 			if (isHeld) { if (held.Add(key)) nextDown.Add(key); }
-			else if (held.Remove(key)) { if (nextDown.Contains(key)) late.Add(key); else nextUp.Add(key); }
+			else if (held.Remove(key)) nextUp.Add(key);
 		}
 
 		public static void SetMouse(Vector3 position, bool isHeld)
 		{
 			rawMouse = position;
 			if (isHeld && !mouseHeld) { mouseHeld = true; mouseNextDown = true; }
-			else if (!isHeld && mouseHeld) { mouseHeld = false; if (mouseNextDown) mouseLate = true; else mouseNextUp = true; }
+			else if (!isHeld && mouseHeld) { mouseHeld = false; mouseNextUp = true; }
 		}
 
 		/// <summary>Adds the finger or moves it.</summary>
@@ -84,19 +84,16 @@ namespace UnityEngine
 		internal static void NextFrame()
 		{
 			keys = new HashSet<KeyCode>(held);
-			keys.UnionWith(late);
 			down = nextDown;
 			up = nextUp;
 			nextDown = new HashSet<KeyCode>();
-			nextUp = new HashSet<KeyCode>(late);
-			late.Clear();
+			nextUp = new HashSet<KeyCode>();
 
 			mouse = rawMouse;
 			mouseDown = mouseNextDown;
 			mouseUp = mouseNextUp;
 			mouseNextDown = false;
-			mouseNextUp = mouseLate;
-			mouseLate = false;
+			mouseNextUp = false;
 
 			List<Touch> list = new List<Touch>();
 			foreach (Finger f in fingers.ToArray())
@@ -118,9 +115,9 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			held.Clear(); late.Clear(); nextDown.Clear(); nextUp.Clear(); keys.Clear(); down.Clear(); up.Clear();
+			held.Clear(); nextDown.Clear(); nextUp.Clear(); keys.Clear(); down.Clear(); up.Clear();
 			rawMouse = mouse = Vector3.zero;
-			mouseHeld = mouseLate = mouseNextDown = mouseNextUp = mouseDown = mouseUp = false;
+			mouseHeld = mouseNextDown = mouseNextUp = mouseDown = mouseUp = false;
 			fingers.Clear();
 			touches = new Touch[0];
 		}

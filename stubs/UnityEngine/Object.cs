@@ -44,8 +44,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in EngineHost.components)
 				if (!c.destroyed && type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy) return c;
-			foreach (GameObject go in EngineHost.objects)
-				if (type.IsInstanceOfType(go) && go.activeInHierarchy) return go;
 			return null;
 		}
 

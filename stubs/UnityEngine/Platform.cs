@@ -27,8 +27,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				string root = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-				string p = dataPath ?? Path.Combine(root == string.Empty ? Path.GetTempPath() : root, identifier);
+				string p = dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), identifier);
 				Directory.CreateDirectory(p);
 				return p;
 			}
@@ -88,7 +87,6 @@ namespace UnityEngine
 	/// </summary>
 	public static class Resources
 	{
-		static readonly string[] textTypes = { ".txt", ".csv", ".json", ".xml", ".bytes", ".html", ".htm", ".yaml" };
 		internal static Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -110,7 +108,7 @@ namespace UnityEngine
 				if (Path.GetFileNameWithoutExtension(f) != Path.GetFileName(file)) continue;
 				string ext = Path.GetExtension(f).ToLowerInvariant();
 				if (ext == ".wav" && systemTypeInstance.IsAssignableFrom(typeof(AudioClip))) found = new AudioClip(Path.GetFileName(file), WavLength(f));
-				else if (Array.IndexOf(textTypes, ext) >= 0 && systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) found = new TextAsset(File.ReadAllText(f)) { name = Path.GetFileName(file) };
+				else if ((ext == ".txt" || ext == ".csv") && systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) found = new TextAsset(File.ReadAllText(f)) { name = Path.GetFileName(file) };
 				if (found != null) return cache[key] = found;
 			}
 			return null;

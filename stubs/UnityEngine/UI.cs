@@ -72,7 +72,7 @@ namespace UnityEngine.EventSystems
 			{
 				RectTransform rt = go.transform as RectTransform;
 				UI.Graphic g = go.GetComponent<UI.Graphic>();
-				if (rt != null && g != null && g.enabled && g.raycastTarget && go.activeInHierarchy && rt.Holds(eventData.position))
+				if (rt != null && g != null && g.enabled && go.activeInHierarchy && rt.Holds(eventData.position))
 					raycastResults.Insert(0, new RaycastResult { gameObject = go });
 			}
 		}
@@ -84,7 +84,6 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		public virtual Color color { get; set; } = Color.white;
-		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 	}
 
@@ -98,10 +97,7 @@ namespace UnityEngine.UI
 
 	public class Image : Graphic { }
 
-	public class Selectable : UIBehaviour
-	{
-		public bool interactable { get; set; } = true;
-	}
+	public class Selectable : UIBehaviour { }
 
 	public class Button : Selectable, IPointerClickHandler
 	{
@@ -111,7 +107,7 @@ namespace UnityEngine.UI
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (interactable && isActiveAndEnabled) onClick.Invoke();
+			if (isActiveAndEnabled) onClick.Invoke();
 		}
 	}
 }
