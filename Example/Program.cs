@@ -62,6 +62,10 @@ public static class Commands
 		case "touch":
 			EngineHost.PointerDown(Find(words[1]));
 			EngineHost.Run(Number(words[2]));
+			// What the finger shows held, just before it lifts.
+			foreach (GameObject key in EngineHost.Objects.Where(Held)) {
+				output.WriteLine("held: " + key.name);
+			}
 			EngineHost.PointerUp();
 			EngineHost.Frame();
 			break;
@@ -116,6 +120,12 @@ public static class Commands
 		return target;
 	}
 
+	/// <summary>A cross key shown held: AndroidButton_UI darkens its Image.</summary>
+	static bool Held(GameObject obj)
+	{
+		return obj.activeInHierarchy && obj.GetComponent<AndroidButton_UI>() != null && obj.GetComponent<Image>().color.r < 1f;
+	}
+
 	static void Show(TextWriter output)
 	{
 		output.WriteLine("scene: " + SceneManager.GetActiveScene().name);
@@ -128,7 +138,7 @@ public static class Commands
 			if (image != null && obj.GetComponent<FadeImageManagerAttach>() != null) {
 				output.WriteLine("image " + obj.name + ": alpha " + image.color.a.ToString("0.##", CultureInfo.InvariantCulture));
 			}
-			if (obj.GetComponent<AndroidButton_UI>() != null && image.color.r < 1f) {
+			if (Held(obj)) {
 				output.WriteLine("held: " + obj.name);
 			}
 			MyCharacterController character = obj.GetComponent<MyCharacterController>();
