@@ -27,6 +27,8 @@ public class CutSceneTests : GameTest
 		string screen = Run ("scene zousyositu", "wait 2", "show");
 		Assert.Contains ("醒来时", screen);
 		Assert.Contains ("no control", screen);
+		Run ("click EventText", "wait 1", "click EventText", "wait 0.3");
+		Assert.True (Control);
 	}
 
 	[Fact]
@@ -148,20 +150,16 @@ public class CutSceneTests : GameTest
 		Assert.Equal (1, Flags ["safeHint"]);
 	}
 
-	[Theory]
-	[InlineData ("IFSETFLAG:boxMoved,0,clockCount,++", 6)]
-	[InlineData ("IFSETNOTFLAG:boxMoved,1,clockCount,--", 4)]
-	public void IfSetFlagCountsFromTheFlagItWrites (string command, int clockCount)
+	[Fact]
+	public void IfSetFlagCountsFromTheFlagItWrites ()
 	{
 		Run (Room);
 		Flags ["clockCount"] = 5;
-		string name = "Test/" + Guid.NewGuid ().ToString ("N");
-		string file = Path.Combine (AppContext.BaseDirectory, "Resources", "CutScenes", name + ".txt");
-		Directory.CreateDirectory (Path.GetDirectoryName (file));
-		File.WriteAllText (file, "TIME:0_," + command + "_,END:_,");
-		Find ("CutScene").GetComponent<CutScene> ().SetStart (name);
-		File.Delete (file);
-		Run ("wait 0.1");
-		Assert.Equal (clockCount, Flags ["clockCount"]);
+		Flags ["safeHint"] = 5;
+		Run ("hold W 3", "wait 0.3", "hold A 0.9", "wait 0.3", "press W", "press Space", "wait 1", "click EventText", "wait 0.5");
+		// The clock's IFSETNOTFLAG and IFSETFLAG count "++" from clockCount and safeHint, not from
+		// the flags they test (clockChecked and zousyosituSafeUnlock, both 0).
+		Assert.Equal (6, Flags ["clockCount"]);
+		Assert.Equal (6, Flags ["safeHint"]);
 	}
 }

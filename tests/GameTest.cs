@@ -9,13 +9,20 @@ using Xunit;
 /// Each test starts on an empty engine with the start's scenes registered and a save folder of its
 /// own, then plays the start's commands.
 /// </summary>
-public abstract class GameTest
+public abstract class GameTest : System.IDisposable
 {
+	string saveFolder = Directory.CreateTempSubdirectory ().FullName;
+
 	protected GameTest ()
 	{
 		EngineHost.Reset ();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory ().FullName;
+		Application.persistentDataPath = saveFolder;
 		Scenes.Register ();
+	}
+
+	public void Dispose ()
+	{
+		Directory.Delete (saveFolder, true);
 	}
 
 	protected string Run (params string[] commands)

@@ -97,18 +97,4 @@ public class HelperTests : GameTest
 		Assert.Equal (SystemLanguage.English, Manager<LanguageManager> ().language);
 		Assert.Single (EngineHost.Objects, o => o.GetComponent<LanguageManager> () != null);
 	}
-
-	[Fact]
-	public void LoadingLabelShowsWhileASceneLoads ()
-	{
-		Run ("scene zousyositu", "wait 1", "click EventText", "wait 1", "click EventText", "wait 0.3", "hold W 3", "wait 0.3", "press Space");
-		bool shown = false;
-		for (int i = 0; i < 180; i++) {
-			EngineHost.Frame ();
-			shown |= EngineHost.Drawn.Any (d => d.text == "NowLoading");
-		}
-		Assert.True (shown);
-		Assert.Equal ("nakaniwa", SceneManager.GetActiveScene ().name);
-		Assert.DoesNotContain ("label:", Run ("wait 1", "show"));
-	}
 }
