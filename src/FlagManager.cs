@@ -3,8 +3,8 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Singleton that loads the flag table once and survives scene loads; saveData is the game being
-/// played.
+/// Singleton that loads the flag table and survives scene loads; saveData is the game being played.
+/// Initialize starts both afresh for a new game (TitleMenu).
 /// </summary>
 public class FlagManager : SingletonMonoBehaviour<FlagManager>
 {
@@ -25,7 +25,7 @@ public class FlagManager : SingletonMonoBehaviour<FlagManager>
 		}
 	}
 
-	void Initialize ()
+	public void Initialize ()
 	{
 		flags = new Dictionary<string, int> ();
 		saveData = new SaveData ();

@@ -31,6 +31,7 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
     {
         items = new Dictionary<string, MyItem>();
         itemList = new List<string>();
+        combinations = new List<List<string>>();
 
         TextAsset csv = Resources.Load("CSV/items") as TextAsset;
         StringReader reader = new StringReader(csv.text);

@@ -73,6 +73,16 @@ public class PuzzleTests : GameTest
 	}
 
 	[Fact]
+	public void ATapOnTheTitleGoesOnToTheNamingScreen ()
+	{
+		Run ("scene TitleMenu", "wait 1", "click Background", "wait 0.3");
+		Assert.Contains ("SE ok", EngineHost.Log);
+		Assert.Equal ("TitleMenu", SceneManager.GetActiveScene ().name);
+		Run ("wait 1.5");
+		Assert.Equal ("Naming", SceneManager.GetActiveScene ().name);
+	}
+
+	[Fact]
 	public void NamingStoresTheNameAndGoesOnToTheFirstRoom ()
 	{
 		Run ("scene Naming", "wait 1", "type NameField 小明", "click Next", "wait 3");

@@ -115,6 +115,26 @@ public class SceneChangeTests : GameTest
 	}
 
 	[Fact]
+	public void ANewGameAfterAChaseStartsWithFreshFlagsItemsAndNoChase ()
+	{
+		Play (true);
+		Manager<ItemManager> ().SetValue ("key", 1);
+		EngineHost.TakeLog ();
+		Run ("click MenuOpen", "wait 0.5", "click ExitGame", "click YesButton", "wait 3");
+		Assert.Equal ("TitleMenu", SceneManager.GetActiveScene ().name);
+		Assert.False (Manager<FadeManager> ().isChase);
+		Assert.All (Manager<FlagManager> ().flags.Values, value => Assert.Equal (0, value));
+		Assert.Empty (Manager<ItemManager> ().itemList);
+		Assert.Equal (0, Manager<ItemManager> ().items ["key"].flagValue);
+		Assert.Single (Manager<ItemManager> ().combinations);
+		Assert.InRange (Manager<FlagManager> ().saveData.gameTime, 0f, 3f);
+		Run ("click Background", "wait 2", "click Next", "wait 4");
+		Assert.Contains ("……醒来时", Run ("show"));
+		Assert.False (Find ("OwlHead").activeSelf);
+		Assert.DoesNotContain (EngineHost.Log, l => l.Contains ("Exception") || l == "SE roar2");
+	}
+
+	[Fact]
 	public void HidingInAChaseOutlastsItAndHideExitRunsFirstEncount ()
 	{
 		Play (true, "press D", "wait 0.2", "press Space", "wait 1");
