@@ -321,6 +321,8 @@ public static class Scenes
 	static RoomParts Room(string scene, Vector2 start, string dir, Vector2 enemyStart)
 	{
 		Managers();
+		// A transparent Image under the whole screen, behind every other UI object: a touch anywhere meets UI.
+		UI("TouchArea", null, 540, 960, 1080, 1920, typeof(Image)).GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
 		CutScene cs = CutSceneObject(new string[] { scene + "/Opening", scene + "/Enter" },
 			new string[] { scene == "zousyositu" ? "zousyosituOpening" : "nakaniwaVisited", string.Empty }, new int[] { 0, 0 });
 		GameObject eventObjects = new GameObject("EventObjects", typeof(EventObjects));
@@ -352,7 +354,7 @@ public static class Scenes
 		Box("WallLeft", eo, -4.5f, 0, 0.5f, 7.5f, false);
 		Box("WallRight", eo, 4.5f, 0, 0.5f, 7.5f, false);
 
-		Label("Result", eo, 540, 1500, 800, 300, string.Empty);
+		Label("Result", eo, 540, 1500, 800, 300, string.Empty).gameObject.SetActive(false);
 
 		// Camera with the film colour and the light.
 		GameObject cam = Obj("Main Camera", null, 0, 0, typeof(Camera), typeof(PlayerChaser), typeof(Animation));
@@ -461,7 +463,7 @@ public static class Scenes
 		hide.SetActive(false);
 		menu.hidePanel = hide;
 
-		Button("EndTweet", eo, 540, 1200, 400, 120, menu.EndTweet, string.Empty);
+		Button("EndTweet", eo, 540, 1200, 400, 120, menu.EndTweet, string.Empty).SetActive(false);
 		new GameObject("AdMobManager", typeof(AdMobManager));
 		return new RoomParts { cutScene = cs, eventObjects = eo };
 	}

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Writes and reads the save slots and the settings as BinaryFormatter files under
+/// Writes and reads the save slots, and reads the settings, as BinaryFormatter files under
 /// Application.persistentDataPath.
 /// </summary>
 public class SaveManager : MonoBehaviour

@@ -65,17 +65,27 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		Play (name, false, false, 1f);
 	}
 
+	/// <summary>
+	/// A BGM already playing is left playing.
+	/// </summary>
 	public void PlayBGM (string name, bool loop)
 	{
+		if (IsPlayingBGM (name)) {
+			return;
+		}
 		Debug.Log ("BGM " + name);
 		Play (name, true, loop, 1f);
 	}
 
 	/// <summary>
-	/// A BGM started at volume 0 and raised to volume over fadeTime seconds when isFade is true.
+	/// A BGM started at volume 0 and raised to volume over fadeTime seconds when isFade is true; one
+	/// already playing is left playing.
 	/// </summary>
 	public void PlayFadeBGM (string name, bool loop, bool isFade, float fadeTime, float volume)
 	{
+		if (IsPlayingBGM (name)) {
+			return;
+		}
 		if (!isFade) {
 			Debug.Log ("BGM " + name);
 			Play (name, true, loop, volume);
@@ -172,6 +182,11 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		volumeFade.time = time;
 		volumeFade.isStop = isStop;
 		fades.Add (volumeFade);
+	}
+
+	private bool IsPlayingBGM (string name)
+	{
+		return Playing (name).Exists (bgmSources.Contains);
 	}
 
 	private List<AudioSource> Playing (string name)

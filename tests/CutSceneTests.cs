@@ -48,7 +48,7 @@ public class CutSceneTests : GameTest
 		Assert.Equal ("TIME:|0;SETFLAG:|a|1/TIME:|0.5;END:|", string.Join ("/", steps.Select (s => string.Join (";", s.Select (c => string.Join ("|", c))))));
 		List<List<List<string>>> first = CutSceneUtil.GetCutSceneData ("zousyositu/BlueBook");
 		first [0] [1].Clear ();
-		Assert.Equal ("TEXT:", CutSceneUtil.GetCutSceneData ("zousyositu/BlueBook") [0] [1] [0]);
+		Assert.Equal ("IFEVENT:", CutSceneUtil.GetCutSceneData ("zousyositu/BlueBook") [0] [1] [0]);
 	}
 
 	[Fact]
@@ -128,6 +128,9 @@ public class CutSceneTests : GameTest
 		Run ("click EventText", "click EventText", "click EventText", "wait 0.3");
 		Assert.Equal (new[] { "memo" }, Items);
 		Assert.True (Control);
+		Run ("press Space", "wait 2", "click EventText", "click Choice2", "wait 1");
+		Assert.Equal ("书里已经什么都没有了。", Shown);
+		Assert.Equal (new[] { "memo" }, Items);
 	}
 
 	[Fact]

@@ -86,7 +86,9 @@ public class PlayerTests : RoomTest
 	public void AndroidCrossKeyMovesAndIsReleasedWhenAScriptStarts ()
 	{
 		Run ("platform Android");
-		Play ();
+		// A tap outside the controls, and a finger that slides off the cross key onto the room.
+		Play ("touch Player 0.2", "drag Bottom 400 0");
+		Assert.DoesNotContain (EngineHost.Log, l => l.Contains ("Exception"));
 		Image key = Find ("Bottom").GetComponent<Image> ();
 		Color released = key.color;
 		EngineHost.PointerDown (Find ("Bottom"));

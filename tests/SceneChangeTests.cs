@@ -75,6 +75,10 @@ public class SceneChangeTests : GameTest
 		Assert.False (enemy.canMove);
 		Run ("wait 0.5", "click EventText", "wait 2", "click EventText", "wait 0.5");
 		Assert.True (enemy.canMove);
+		// The safe answers with a message in a chase, instead of going to the scene Safe.
+		Run ("hold D 1.4", "wait 0.3", "press W", "press Space", "wait 1.5");
+		Assert.Equal ("zousyositu", SceneManager.GetActiveScene ().name);
+		Assert.Contains ("没空开保险箱", Run ("show"));
 	}
 
 	[Fact]
@@ -163,6 +167,10 @@ public class SceneChangeTests : GameTest
 		Assert.True (Manager<FadeManager> ().isChase);
 		Assert.True (enemy.GetComponent<AILerp> ().canMove);
 		Assert.Contains ("BGM nightmare", EngineHost.Log);
+		// A second hit leaves the chase's BGM playing, one copy.
+		Find ("CutScene").GetComponent<CutScene> ().Invoke ("Chase", 0f);
+		Run ("wait 0.1");
+		Assert.Single (Find ("SoundManager").GetComponents<AudioSource> (), s => s.isPlaying && s.clip.name == "nightmare");
 	}
 
 	[Theory]
@@ -189,6 +197,7 @@ public class SceneChangeTests : GameTest
 	public void EndingWritesResultAndEndTweetShowsAndSharesIt ()
 	{
 		Play (false);
+		Assert.False (Find ("Result").activeSelf || Find ("EndTweet").activeSelf);
 		Manager<FlagManager> ().SetFlag ("zousyosituSafeUnlock", 1);
 		Run ("hold W 3", "wait 0.3", "press Space", "wait 3", "click EventText", "wait 0.3",
 			"hold A 0.15", "wait 0.3", "hold W 3", "wait 0.3", "press D", "wait 0.3", "press Space", "wait 3");
@@ -196,6 +205,7 @@ public class SceneChangeTests : GameTest
 		Assert.Matches ("^[0-9:]{8}$", cutScene.clearTime);
 		Assert.Equal ("难度\n" + Manager<FlagManager> ().saveData.difficulty + "\n\n\n通关时间\n" + cutScene.clearTime, Find ("Result").GetComponent<Text> ().text);
 		Assert.Equal ("HAPPY END", Find ("EndTweet").GetComponentInChildren<Text> ().text);
+		Assert.True (Find ("Result").activeSelf && Find ("EndTweet").activeSelf);
 		Run ("click EndTweet");
 		Assert.Contains (EngineHost.Log, l => l.StartsWith ("SocialConnector") && l.Contains ("以HAPPY END通关了猫头鹰！\n通关时间 " + cutScene.clearTime));
 	}

@@ -27,6 +27,11 @@ public class SoundTests : GameTest
 		Assert.Null (Playing ("ghost"));
 		Assert.Contains ("Stop ghost", EngineHost.Log);
 		Assert.NotNull (Playing ("room"));
+		// The room's entering script, run while its BGM plays, leaves that BGM as it is.
+		Find ("CutScene").GetComponent<CutScene> ().SetStart ("zousyositu/Enter");
+		Run ("wait 0.1");
+		Assert.Single (Find ("SoundManager").GetComponents<AudioSource> (), s => s.isPlaying && s.clip.name == "room");
+		Assert.Equal (0.5f, Playing ("room").volume);
 	}
 
 	[Fact]

@@ -27,7 +27,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				string p = dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), identifier);
+				string p = dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), identifier);
 				Directory.CreateDirectory(p);
 				return p;
 			}
