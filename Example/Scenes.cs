@@ -184,8 +184,9 @@ public static class Scenes
 		FadeInScript("TitleMenu");
 		GameObject canvas = UI("Canvas", null, 540, 960, 1080, 1920, typeof(Canvas), typeof(RayCastManager_Title), typeof(TitleMenu));
 		canvas.GetComponent<RayCastManager_Title>().canvas = canvas.GetComponent<Canvas>();
-		UI("Background", canvas.transform, 0, 0, 1080, 1920, typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(canvas.GetComponent<TitleMenu>().NewGame);
-		Label("Title", canvas.transform, 0, 300, 900, 200, "点击画面");
+		GameObject background = UI("Background", canvas.transform, 0, 0, 1080, 1920, typeof(Image), typeof(Button));
+		background.GetComponent<Button>().onClick.AddListener(canvas.GetComponent<TitleMenu>().NewGame);
+		Label("Title", background.transform, 0, 300, 900, 200, "点击画面");
 	}
 
 	static void NamingScene()

@@ -126,7 +126,7 @@ public class Menu : MonoBehaviour
         savePanel.FindGrandChild("Data4").FindGrandChild("Number").GetComponent<Text>().text = "DATA4";
         savePanel.FindGrandChild("Data5").FindGrandChild("Number").GetComponent<Text>().text = "DATA5";
         savePanel.FindGrandChild("SaveBack").FindGrandChild("Text").GetComponent<Text>().text = "返回";
-        saveConfirmPanel.FindGrandChild("Frame").FindGrandChild("Text").GetComponent<Text>().text = "保存在这里\n这可以吗？";
+        saveConfirmPanel.FindGrandChild("Frame").FindGrandChild("Text").GetComponent<Text>().text = "覆盖已经存在的存档\n这可以吗？";
         saveConfirmPanel.FindGrandChild("YesButton").FindGrandChild("Text").GetComponent<Text>().text = "是";
         saveConfirmPanel.FindGrandChild("NoButton").FindGrandChild("Text").GetComponent<Text>().text = "不";
         saveSuccessPanel.FindGrandChild("Frame").FindGrandChild("Text").GetComponent<Text>().text = "保存完毕。";

@@ -82,7 +82,7 @@ public class MenuTests : RoomTest
 		Manager<FlagManager> ().saveData.gameTime = 3725f;
 		Run ("click MenuOpen", "wait 0.5", "click SaveFrame", "click Data2");
 		Assert.Equal ("数据2", TextOf ("SaveConfirmPanel", "DataNumber"));
-		Assert.Equal ("保存在这里\n这可以吗？", TextOf ("SaveConfirmPanel", "Text"));
+		Assert.Equal ("覆盖已经存在的存档\n这可以吗？", TextOf ("SaveConfirmPanel", "Text"));
 		Run ("click YesButton", "wait 0.3");
 		Assert.True (Find ("SaveSuccessPanel").activeSelf);
 		Assert.StartsWith ("01:02:0", TextOf ("Data2", "Time"));

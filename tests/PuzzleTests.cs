@@ -75,7 +75,7 @@ public class PuzzleTests : GameTest
 	[Fact]
 	public void ATapOnTheTitleGoesOnToTheNamingScreen ()
 	{
-		Run ("scene TitleMenu", "wait 1", "click Background", "wait 0.3");
+		Run ("scene TitleMenu", "wait 1", "click Title", "wait 0.3");
 		Assert.Contains ("SE ok", EngineHost.Log);
 		Assert.Equal ("TitleMenu", SceneManager.GetActiveScene ().name);
 		Run ("wait 1.5");
