@@ -232,8 +232,10 @@ public class CutScene : MonoBehaviour
             // Steps must be listed in ascending time order. cutSceneCount counts the steps that
             // have fired and is reused as the next start index, so an earlier-timed step placed
             // after a later one would shift which steps are skipped. Each step's first entry holds
-            // its time in field 1.
-            for (int i = cutSceneCount; i < cutScenes.Count; i++)
+            // its time in field 1. A step that replaces the script (IFEVENT) ends the loop, and the
+            // new script starts from its first step.
+            List<List<List<string>>> running = cutScenes;
+            for (int i = cutSceneCount; i < cutScenes.Count && cutScenes == running; i++)
             {
                 float t = float.Parse(cutScenes[i][0][1]);
 
@@ -248,7 +250,7 @@ public class CutScene : MonoBehaviour
                     // still counts as done. Parse errors are not caught here.
                     try
                     {
-                        for (int j = 1; j < cutScenes[i].Count; j++)
+                        for (int j = 1; j < cutScenes[i].Count && cutScenes == running; j++)
                         {
                             string key = cutScenes[i][j][0];
                             Play(key, cutScenes[i][j]);
@@ -640,8 +642,8 @@ public class CutScene : MonoBehaviour
                     time = 0;
 
                     // The flag is checked against field 2 and then, if field 5 exists, against
-                    // field 4. The first match replaces the running script, and any later commands
-                    // of this step still run against the new script.
+                    // field 4. The first match replaces the running script, and the later commands
+                    // of this step are not run.
                     SetStart(values[3]);
                 }
                 else if (values.Count > 5 && SingletonMonoBehaviour<FlagManager>.Instance.flags[values[1]] == int.Parse(values[4]))
@@ -689,6 +691,7 @@ public class CutScene : MonoBehaviour
 
                     GameObject btn = chooseCanvas.transform.GetChild(i - 2).gameObject;
                     btn.SetActive(true);
+                    btn.GetComponent<Button>().onClick.RemoveAllListeners();
                     btn.GetComponent<Button>().onClick.AddListener(() => { ChooseStart(values[temp + 1]); });
 
                     Transform child = btn.transform.GetChild(0);
@@ -1578,6 +1581,7 @@ public class CutScene : MonoBehaviour
                 if (values[i] == string.Empty)
                 {
                     values.RemoveAt(i);
+                    i--;
                 }
             }
             eventText.GetComponent<EventText>().SetTextStart(values, isAutoNextLine);

@@ -162,6 +162,7 @@ public class Menu : MonoBehaviour
 
     public void Close ()
     {
+        CancelInvoke("DelayShowAd");
         admobManager.HideRectangle();
         iTween.MoveTo(menuPanel, iTween.Hash("position", new Vector3(0, -1610, 0), "time", 0.4, "islocal", true, "easeType", "easeInOutQuad"));
         // The 0.4 s delay matches the slide time so the panel is hidden only after it has moved
@@ -188,6 +189,7 @@ public class Menu : MonoBehaviour
     public void OpenItem ()
     {
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("ok");
+        CancelInvoke("DelayShowAd");
         admobManager.HideRectangle();
         itemPanelText.text = "道具一览";
 
@@ -326,6 +328,7 @@ public class Menu : MonoBehaviour
             return;
         }
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("ok");
+        CancelInvoke("DelayShowAd");
         admobManager.HideRectangle();
         menuTopPanel.SetActive (false);
         savePanel.SetActive (true);
@@ -413,6 +416,7 @@ public class Menu : MonoBehaviour
     public void TitleConfirm ()
     {
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("ok");
+        CancelInvoke("DelayShowAd");
         admobManager.HideRectangle();
         menuTopPanel.SetActive (false);
         exitPanel.SetActive (true);

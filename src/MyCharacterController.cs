@@ -190,6 +190,9 @@ public class MyCharacterController : MonoBehaviour
 		raycastResults.Clear ();
 		pointer.position = position;
 		EventSystem.current.RaycastAll (pointer, raycastResults);
+		if (raycastResults.Count == 0) {
+			return;
+		}
 		//前回キーに触れている場合、キー処理
 		if (raycastResults [0].gameObject.name == leftKey.name || raycastResults [0].gameObject.name == rightKey.name
 		    || raycastResults [0].gameObject.name == topKey.name || raycastResults [0].gameObject.name == bottomKey.name) {
@@ -1022,6 +1025,7 @@ public class MyCharacterController : MonoBehaviour
 			};
 			Vibration.Vibrate (pattern, 0);
 			hideTime = rand.Next (5, 15);
+			hideElapsedTime = 0;
 		}
 		menu.controlPanel.SetActive (false);
 		menu.hidePanel.SetActive (true);

@@ -95,6 +95,9 @@ public class CutSceneTests : GameTest
 		Assert.Contains ("SE cancel", EngineHost.TakeLog ());
 		Assert.False (Find ("ChoiceCanvas").activeSelf);
 		Assert.True (Control);
+		// The second CHOOSE's buttons run only its own choices.
+		Run ("press Space", "wait 2", "click EventText", "click Choice1");
+		Assert.Single (EngineHost.TakeLog (), "SE ok");
 	}
 
 	[Fact]

@@ -36,6 +36,11 @@ public class MenuTests : RoomTest
 		Assert.False (Find ("MenuPanel").activeSelf);
 		Assert.True (Find ("ControlPanel").activeSelf);
 		Assert.False (ad.isRectangleShown);
+		// Closed, or left for the item list, before the ad's half second: it stays hidden.
+		Run ("click MenuOpen", "click Close", "wait 1");
+		Assert.False (ad.isRectangleShown);
+		Run ("click MenuOpen", "click ItemFrame", "wait 1");
+		Assert.False (ad.isRectangleShown);
 	}
 
 	[Fact]

@@ -86,8 +86,11 @@ public class PlayerTests : RoomTest
 	public void AndroidCrossKeyMovesAndIsReleasedWhenAScriptStarts ()
 	{
 		Run ("platform Android");
-		// A tap outside the controls, and a finger that slides off the cross key onto the room.
+		// A tap outside the controls, and a finger that slides off the cross key onto the room; the
+		// tap again with no UI under it.
 		Play ("touch Player 0.2", "drag Bottom 400 0");
+		Find ("TouchArea").SetActive (false);
+		Run ("touch Player 0.2");
 		Assert.DoesNotContain (EngineHost.Log, l => l.Contains ("Exception"));
 		Image key = Find ("Bottom").GetComponent<Image> ();
 		Color released = key.color;

@@ -112,6 +112,7 @@ namespace UnityEngine
 				Each("Update");
 				foreach (Invocation inv in invokes.ToArray())
 				{
+					if (!invokes.Contains(inv)) continue;
 					if (inv.owner.destroyed) invokes.Remove(inv);
 					else if (Time.time >= inv.at - 1e-4f)
 					{

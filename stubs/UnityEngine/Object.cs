@@ -206,6 +206,12 @@ namespace UnityEngine
 			EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = Time.time + time });
 		}
 
+		/// <summary>Drops this behaviour's pending Invokes of the named method.</summary>
+		public void CancelInvoke(string methodName)
+		{
+			EngineHost.invokes.RemoveAll(inv => inv.owner == this && inv.method == methodName);
+		}
+
 		/// <summary>Runs to the first yield at once; stops when the object is deactivated or destroyed.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
