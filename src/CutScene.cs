@@ -679,12 +679,12 @@ public class CutScene : MonoBehaviour
 
                 for (int i = 2; i < values.Count; i++)
                 {
-                    // temp is captured per iteration, so each button's listener keeps its own
+                    // labelField is captured per iteration, so each button's listener keeps its own
                     // script index.
-                    int temp = 2 * i - 2;
+                    int labelField = 2 * i - 2;
                     // This stops at the first pair with no label. There must be at least as many
                     // choice buttons under chooseCanvas as pairs.
-                    if (temp >= values.Count)
+                    if (labelField >= values.Count)
                     {
                         break;
                     }
@@ -692,11 +692,11 @@ public class CutScene : MonoBehaviour
                     GameObject btn = chooseCanvas.transform.GetChild(i - 2).gameObject;
                     btn.SetActive(true);
                     btn.GetComponent<Button>().onClick.RemoveAllListeners();
-                    btn.GetComponent<Button>().onClick.AddListener(() => { ChooseStart(values[temp + 1]); });
+                    btn.GetComponent<Button>().onClick.AddListener(() => { ChooseStart(values[labelField + 1]); });
 
                     Transform child = btn.transform.GetChild(0);
                     Text text = child.GetComponentInChildren<Text>();
-                    text.text = values[temp];
+                    text.text = values[labelField];
 
                 }
 
@@ -867,17 +867,17 @@ public class CutScene : MonoBehaviour
 
                 case "RotateTo":
 
-                    float tempRotateAroundX = float.Parse(values[3]);
-                    float tempRotateAroundY = float.Parse(values[4]);
-                    float tempRotateAroundZ = float.Parse(values[5]);
-                    float tempRotateAroundTime = float.Parse(values[6]);
-                    string tempRotateAroundEaseType = values[7];
+                    float tempRotationX = float.Parse(values[3]);
+                    float tempRotationY = float.Parse(values[4]);
+                    float tempRotationZ = float.Parse(values[5]);
+                    float tempRotationTime = float.Parse(values[6]);
+                    string tempRotationEaseType = values[7];
 
                     iTween.RotateTo(Camera.main.gameObject,
-                                        iTween.Hash("rotation", new Vector3(tempRotateAroundX, tempRotateAroundY, tempRotateAroundZ),
-                                        "time", tempRotateAroundTime,
+                                        iTween.Hash("rotation", new Vector3(tempRotationX, tempRotationY, tempRotationZ),
+                                        "time", tempRotationTime,
                                         "islocal", true,
-                                        "easeType", tempRotateAroundEaseType));
+                                        "easeType", tempRotationEaseType));
 
                     break;
 
@@ -903,7 +903,7 @@ public class CutScene : MonoBehaviour
                     // FOV is tweened as a plain value on this object, and UpdateFieldOfView
                     // applies each step to the main camera.
                     iTween.ValueTo(this.gameObject, iTween.Hash(
-                            "from", Camera.main.GetComponent<Camera>().fieldOfView,
+                            "from", Camera.main.fieldOfView,
                             "to", tempFieldOfView,
                             "time", tempTime,
                             "onUpdate", "UpdateFieldOfView"));
@@ -1180,17 +1180,17 @@ public class CutScene : MonoBehaviour
                     break;
 
                 case "RotateAdd":
-                    float tempRotateAroundX = float.Parse(values[3]);
-                    float tempRotateAroundY = float.Parse(values[4]);
-                    float tempRotateAroundZ = float.Parse(values[5]);
-                    float tempRotateAroundTime = float.Parse(values[6]);
-                    string tempRotateAroundEaseType = values[7];
+                    float tempRotateAddX = float.Parse(values[3]);
+                    float tempRotateAddY = float.Parse(values[4]);
+                    float tempRotateAddZ = float.Parse(values[5]);
+                    float tempRotateAddTime = float.Parse(values[6]);
+                    string tempRotateAddEaseType = values[7];
 
                     iTween.RotateAdd(actionObject,
-                                        iTween.Hash("amount", new Vector3(tempRotateAroundX, tempRotateAroundY, tempRotateAroundZ),
-                                        "time", tempRotateAroundTime,
+                                        iTween.Hash("amount", new Vector3(tempRotateAddX, tempRotateAddY, tempRotateAddZ),
+                                        "time", tempRotateAddTime,
                                         "islocal", true,
-                                        "easeType", tempRotateAroundEaseType));
+                                        "easeType", tempRotateAddEaseType));
 
                     break;
 
@@ -1439,7 +1439,7 @@ public class CutScene : MonoBehaviour
 
     private void UpdateFieldOfView(float tempFieldOfView)
     {
-        Camera.main.GetComponent<Camera>().fieldOfView = tempFieldOfView;
+        Camera.main.fieldOfView = tempFieldOfView;
     }
 
     /// <summary>
@@ -1456,7 +1456,7 @@ public class CutScene : MonoBehaviour
 
             if (obj.name == value)
             {
-                getObject = obj.gameObject;
+                getObject = obj;
             }
 
             if (getObject == null && obj.transform.childCount > 0)
@@ -1467,7 +1467,7 @@ public class CutScene : MonoBehaviour
 
                     if (child.name == value)
                     {
-                        getObject = child.gameObject;
+                        getObject = child;
                     }
 
                     if (getObject != null) break;
@@ -1480,7 +1480,7 @@ public class CutScene : MonoBehaviour
 
                             if (child2.name == value)
                             {
-                                getObject = child2.gameObject;
+                                getObject = child2;
                             }
 
                             if (getObject != null) break;

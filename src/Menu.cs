@@ -237,9 +237,8 @@ public class Menu : MonoBehaviour
         itemPanel.SetActive (false);
         itemDetailPanel.SetActive (true);
         itemDetailName.text = item.name;
-        var itemDescription = item.description;
         // Item descriptions use a backslash as a line break since the CSV is split on commas.
-        itemDetailDescription.text = itemDescription.Replace("\\", System.Environment.NewLine);
+        itemDetailDescription.text = item.description.Replace("\\", System.Environment.NewLine);
     }
 
     public void CloseItemDetail ()

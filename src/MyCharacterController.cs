@@ -688,7 +688,7 @@ public class MyCharacterController : MonoBehaviour
 			//目指すポイントを計算
 			if (posY <= 0f) {//マイナスだった場合
 				if (decy_posY >= -adJust) {
-					stopPosition = (float)inty_posY;
+					stopPosition = inty_posY;
 				} else {
 					stopPosition = inty_posY - adJust;
 				}
@@ -843,9 +843,9 @@ public class MyCharacterController : MonoBehaviour
 				moveTime = (subX1 / 0.5f) * moveCellWalk;
 			}
 			if (moveX > x1) {
-				moveState = MyCharacterController.MoveState.Right;
+				moveState = MoveState.Right;
 			} else {
-				moveState = MyCharacterController.MoveState.Left;
+				moveState = MoveState.Left;
 			}
 		} else {
 			if (moveTime <= -2f) {
@@ -854,9 +854,9 @@ public class MyCharacterController : MonoBehaviour
 				moveTime = (subY1 / 0.5f) * moveCellWalk;
 			}
 			if (moveY > y1) {
-				moveState = MyCharacterController.MoveState.Top;
+				moveState = MoveState.Top;
 			} else {
-				moveState = MyCharacterController.MoveState.Bottom;
+				moveState = MoveState.Bottom;
 			}
 		}
 
@@ -896,9 +896,9 @@ public class MyCharacterController : MonoBehaviour
 				moveTime = (x1 / 0.5f) * moveCellWalk;
 			}
 			if (moveX > 0) {
-				moveState = MyCharacterController.MoveState.Right;
+				moveState = MoveState.Right;
 			} else {
-				moveState = MyCharacterController.MoveState.Left;
+				moveState = MoveState.Left;
 			}
 		} else {
 			if (moveTime <= -2f) {
@@ -907,9 +907,9 @@ public class MyCharacterController : MonoBehaviour
 				moveTime = (y1 / 0.5f) * moveCellWalk;
 			}
 			if (moveY > 0) {
-				moveState = MyCharacterController.MoveState.Top;
+				moveState = MoveState.Top;
 			} else {
-				moveState = MyCharacterController.MoveState.Bottom;
+				moveState = MoveState.Bottom;
 			}
 		}
 
@@ -1088,9 +1088,7 @@ public class MyCharacterController : MonoBehaviour
 		if (isEnemyAttack) {
 			Vibration.Cancel ();
 			if (SingletonMonoBehaviour<SoundManager>.Instance.isVibrate) {
-				float duration = 1500f;
-				long milliseconds = (long)duration;
-				Vibration.Vibrate (milliseconds);
+				Vibration.Vibrate (1500);
 			}
 		}
 		menu.Dead (isEnemyAttack);

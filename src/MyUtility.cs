@@ -1,6 +1,5 @@
 using Pathfinding.Serialization.JsonFx;
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Security;
@@ -35,7 +34,6 @@ public static class MyUtility
 	/// 「\」を改行コードに書き換え
 	/// </summary>
 	public static string SetNewLine(string text){
-		List<String> textList = new List<String>();
 		// Each backslash becomes a line break. A newline is also appended after the last piece, so
 		// "a\b" gives "a\nb\n" and an empty string gives "\n".
 		string[] sentences = text.Split(new[] { '\\'});

@@ -8,7 +8,7 @@ public class ObjectPositionManager: SingletonMonoBehaviour<ObjectPositionManager
 	void Awake(){
 		// The first instance creates empty dictionaries and persists. Duplicates remove their
 		// whole GameObject.
-		if (SingletonMonoBehaviour<ObjectPositionManager>.Instance == this) {
+		if (Instance == this) {
 			Initialize ();
 			DontDestroyOnLoad (gameObject);
 		} else {
@@ -27,8 +27,8 @@ public class ObjectPositionManager: SingletonMonoBehaviour<ObjectPositionManager
 	/// <summary>
 	/// The same name overwrites the earlier entry.
 	/// </summary>
-	public void SetEventObject(string eventObjecName, Position_Angle eventObject){
-		eventObjects [eventObjecName] = eventObject;
+	public void SetEventObject(string eventObjectName, Position_Angle eventObject){
+		eventObjects [eventObjectName] = eventObject;
 	}
 
 	public void SetPausableObject(string pausableObjectName, Position_Angle pausableObject){
