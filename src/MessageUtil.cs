@@ -1,8 +1,10 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// Splits dialogue into pages of at most four lines; a backslash in the text forces a line break.
 /// </summary>
 public static class MessageUtil {
-    public static System.Collections.Generic.List<string> GetScenario(string text) {
+    public static List<string> GetScenario(string text) {
         // Both lists are shared statics, so the returned list is the same instance every call and
         // is emptied by the next call.
         scenarioList.Clear();
@@ -75,6 +77,6 @@ public static class MessageUtil {
         }
         return scenarioList;
     }
-    private static System.Collections.Generic.List<string> scenarioList = new System.Collections.Generic.List<string>();
-    private static System.Collections.Generic.List<string> lineList = new System.Collections.Generic.List<string>();
+    private static List<string> scenarioList = new List<string>();
+    private static List<string> lineList = new List<string>();
 }

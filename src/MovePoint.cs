@@ -1,18 +1,20 @@
+using UnityEngine;
+
 /// <summary>
 /// Holds the settings for one camera move point: position and rotation, x and y limits, look-at
 /// target, timing, field of view and linked names.
 /// </summary>
-public class MovePoint : UnityEngine.MonoBehaviour {
-    public UnityEngine.GameObject mainCamera;
-    public UnityEngine.Vector3 position;
-    public UnityEngine.Vector3 rotation;
+public class MovePoint : MonoBehaviour {
+    public GameObject mainCamera;
+    public Vector3 position;
+    public Vector3 rotation;
     public float xUpperLimit;
     public float xLowerLimit;
     public float yUpperLimit;
     public float yLowerLimit;
     public bool isFixed;
     public bool isLookAt;
-    public UnityEngine.Vector3 lookAtPosition;
+    public Vector3 lookAtPosition;
     public float animDelay;
     /// <summary>
     /// Defaults to 1 for the move time and 60 for the field of view.
